@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// A check-up object that has to be picked up
+/// </summary>
+public class Collectible :ObjectiveItem{
+	
+	public void OnTriggerEnter(Collider other)
+	{
+		Complete();
+		Destroy(this.gameObject);
+	}
+	
+	public void Update () {
+		transform.Rotate(-Vector3.up * 30 * Time.deltaTime );		
+	}
+}
