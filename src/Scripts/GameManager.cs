@@ -181,7 +181,7 @@ public class GameManager : MonoBehaviour
             updateTimer++;
             if (updateTimer > 2)
             {
-                InterfaceManager.instance.Timer.Text = string.Format("{0:0}:{1:00}", Mathf.Floor((gameLength - gameTime) / 60), (gameLength - gameTime) % 60f);
+                InterfaceManager.instance.Timer.Text = string.Format("{0:0}:{1:00}", Mathf.Floor((gameLength - gameTime) / 60), Mathf.Floor((gameLength - gameTime) % 60f));
                 updateTimer = 0;
             }
 
@@ -201,9 +201,9 @@ public class GameManager : MonoBehaviour
         playerRigidbody = Player.GetComponent<Rigidbody>();
         playerAxis = Player.GetComponent<AxisCarController>();
 
-        playerMotor.maxPower = CurrentCar.StartPower + (CurrentCar.PowerUpgrade + Account.instance.PowerPerUpgrade);
-        playerMotor.maxTorque = CurrentCar.StartTorque + (CurrentCar.TorqueUpgrade + Account.instance.TorquePerUpgrade);
-        maxNitro = CurrentCar.Nitro + (CurrentCar.NitroUpgrade + Account.instance.NitroPerUpgrade);
+        playerMotor.maxPower = CurrentCar.StartPower + (CurrentCar.PowerUpgrade * Account.instance.PowerPerUpgrade);
+        playerMotor.maxTorque = CurrentCar.StartTorque + (CurrentCar.TorqueUpgrade * Account.instance.TorquePerUpgrade);
+        maxNitro = CurrentCar.Nitro + (CurrentCar.NitroUpgrade * Account.instance.NitroPerUpgrade);
     }
 
     // Nitro
@@ -288,7 +288,7 @@ public class GameManager : MonoBehaviour
         gameTime = 0;
         startTimer = true;
 
-        if (Convert.ToBoolean(PlayerPrefs.GetInt("AskedForRating", 0)))
+        if (!Convert.ToBoolean(PlayerPrefs.GetInt("AskedForRating", 0)))
         {
             int runCounter = PlayerPrefs.GetInt("RunCounter", 0);
             PlayerPrefs.SetInt("RunCounter", ++runCounter);

@@ -185,6 +185,8 @@ public class InterfaceManager : MonoBehaviour {
     public void NextLevel()
     {
         Debug.Log("DoNextLevel");
+        LoadingScreen.IsVisible = true;
+        Application.LoadLevelAsync(Account.instance.LevelLayout[(Account.instance.LevelLayout.IndexOf(LevelData.instance.Name) + 1) % Account.instance.LevelLayout.Count]);
     }
 
     IEnumerator SetEndScreen()

@@ -21,6 +21,8 @@ public class UnibillManager : MonoBehaviour {
         Unibiller.onBillerReady += onBillerReady;
         Unibiller.onTransactionsRestored += onTransactionsRestored;
         Unibiller.onPurchaseCompleteEvent += onPurchased;
+        Unibiller.onPurchaseCancelled += onCancelled;
+        Unibiller.onPurchaseFailed += onFailed;
 
         // Start the biller.
         Unibiller.Initialise(null);
@@ -104,6 +106,7 @@ public class UnibillManager : MonoBehaviour {
         if (e.PurchasedItem.Id == "pack_7")
         {
             Account.instance.Ads = false;
+            Account.instance.MiniSave();
         }
         if (e.PurchasedItem.Id == "pack_8")
         {
