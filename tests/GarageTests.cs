@@ -157,12 +157,12 @@ public class GarageTests
     [Fact]
     public void LevelsUnlockEveryFiveObjectivesAndComingSoonStaysShut()
     {
-        Reopen("CompletedObjectives", 9);
+        Reopen("CompletedObjectives", 5);
         LevelSelect select = Find<LevelSelect>();
         Do("Garage.Race", "LevelSelect.NextLevel");
         Assert.True(select.PlayButton.IsEnabled && !select.Locked.IsVisible);
         Do("LevelSelect.NextLevel");
-        Assert.Equal("Complete 1 more objectives", select.Objectives.Text);
+        Assert.Equal("Complete 5 more objectives", select.Objectives.Text);
         Reopen("CompletedObjectives", 10);
         Do("Garage.Race", "LevelSelect.PreviousLevel", "LevelSelect.PlayLevel");
         Assert.False(Find<LevelSelect>().PlayButton.IsEnabled);
