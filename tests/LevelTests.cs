@@ -107,6 +107,8 @@ public class LevelTests
         Do("air 2 720");
         Assert.Equal(2 * 250 + 10 * 10, Score.ComboScore);
         Assert.Equal(2, Score.Multiplier);
+        Do("air 1 -10");
+        Assert.Equal(2 * 250 + 10 * 10 + 5 * 5, Score.ComboScore);
     }
 
     [Fact]
@@ -140,7 +142,11 @@ public class LevelTests
     public void LettersCompleteTheirObjectiveAndAreSaved()
     {
         Run();
-        foreach (string letter in new[] { "V", "A", "S", "C", "O" }) Do("enter ZENMEREX/" + letter);
+        GameObject v = Commands.Find("ZENMEREX/V"); // two of the car's colliders reach it in one physics step
+        v.SendMessage("OnTriggerEnter", Game.Player.GetComponent<Collider>());
+        v.SendMessage("OnTriggerEnter", Game.Player.GetComponent<Collider>());
+        foreach (string letter in new[] { "A", "S", "C", "O" }) Do("enter ZENMEREX/" + letter);
+        Assert.Equal(5, LevelData.instance.Objectives[4].currentCollected);
         Assert.Equal("O_vol", UI.O.SpriteName);
         Assert.Null(Commands.Find("ZENMEREX/O"));
         Assert.True(LevelData.instance.Objectives[4].Completed);
@@ -191,7 +197,7 @@ public class LevelTests
         Game.Player.transform.position = new Vector3(50, 0, 0);
         Do("enter Water");
         Assert.Equal(new Vector3(-10, 1.5f, 0), Game.Player.transform.position);
-        Do("air 1.9 180 0");
+        Do("air 1.9 180 0", "air 1 0 0");
         Assert.Equal(1.5f, Game.Player.transform.position.y);
         Do("air 2.1 0 0");
         Assert.Equal(3, Game.Player.transform.position.y);

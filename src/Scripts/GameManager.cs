@@ -122,7 +122,7 @@ public class GameManager : MonoBehaviour
             {
                 if (lastZRot != Player.transform.eulerAngles.z)
                 {
-                    rotationDone += Mathf.Abs(lastZRot - Player.transform.eulerAngles.z);
+                    rotationDone += Mathf.Abs(Mathf.DeltaAngle(lastZRot, Player.transform.eulerAngles.z));
                     lastZRot = Player.transform.eulerAngles.z;
                     if (Mathf.FloorToInt(rotationDone / 360) >= 1)
                     {
@@ -171,6 +171,8 @@ public class GameManager : MonoBehaviour
                 startFlippedTimer = false;
             }
         }
+        else
+            flippedTimer = 0;
         #endregion
 
         #region gameTime

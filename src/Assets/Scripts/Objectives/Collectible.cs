@@ -5,8 +5,12 @@ using UnityEngine;
 /// </summary>
 public class Collectible :ObjectiveItem{
 	
+	bool collected;
+
 	public void OnTriggerEnter(Collider other)
 	{
+		if (collected) return;
+		collected = true;
 		Complete();
 		Destroy(this.gameObject);
 	}
