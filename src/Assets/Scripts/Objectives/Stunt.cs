@@ -53,6 +53,7 @@ public class Stunt : MonoBehaviour {
         //possibilities
         if (!didStart) { return; }
         if (mandatoryExtra && !extraHit) { return;}
+        if (timer == Time.time) { return; }
 
 
         didStart = false;
