@@ -142,9 +142,7 @@ public class LevelTests
     public void LettersCompleteTheirObjectiveAndAreSaved()
     {
         Run();
-        GameObject v = Commands.Find("ZENMEREX/V"); // two of the car's colliders reach it in one physics step
-        v.SendMessage("OnTriggerEnter", Game.Player.GetComponent<Collider>());
-        v.SendMessage("OnTriggerEnter", Game.Player.GetComponent<Collider>());
+        EnterTwice("ZENMEREX/V");
         foreach (string letter in new[] { "A", "S", "C", "O" }) Do("enter ZENMEREX/" + letter);
         Assert.Equal(5, LevelData.instance.Objectives[4].currentCollected);
         Assert.Equal("O_vol", UI.O.SpriteName);
@@ -188,10 +186,8 @@ public class LevelTests
         Do("wait 11", "enter Ramp/Start", "enter Ramp/Extra", "enter Ramp/End");
         Assert.Equal(2000, Score.ComboScore);
         Assert.Equal(1, LevelData.instance.Objectives[3].currentCollected);
-        Find<Stunt>().mandatoryExtra = false; // a stunt with no extra: two of the car's colliders reach its start in one step
-        GameObject start = Commands.Find("Ramp/Start");
-        start.SendMessage("OnTriggerEnter", Game.Player.GetComponent<Collider>());
-        start.SendMessage("OnTriggerEnter", Game.Player.GetComponent<Collider>());
+        Find<Stunt>().mandatoryExtra = false; // a stunt with no extra
+        EnterTwice("Ramp/Start");
         Assert.Equal(2000, Score.ComboScore);
     }
 
@@ -200,9 +196,7 @@ public class LevelTests
     {
         Run();
         Game.Player.transform.position = new Vector3(50, 0, 0);
-        GameObject water = Commands.Find("Water"); // two of the car's colliders reach it in one physics step
-        water.SendMessage("OnTriggerEnter", Game.Player.GetComponent<Collider>());
-        water.SendMessage("OnTriggerEnter", Game.Player.GetComponent<Collider>());
+        EnterTwice("Water");
         Assert.Equal(new Vector3(-10, 1.5f, 0), Game.Player.transform.position);
         Do("air 1.9 180 0", "air 1 0 0");
         Assert.Equal(1.5f, Game.Player.transform.position.y);

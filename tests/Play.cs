@@ -28,6 +28,15 @@ static class Play
         Do("Garage.Race", "LevelSelect.PlayLevel", "InterfaceManager.SkipShowObjectives", "InterfaceManager.CloseObjectivesList");
     }
 
+    // Two of the car's colliders reach the trigger at that path in one physics step.
+    public static void EnterTwice(string path)
+    {
+        GameObject trigger = Commands.Find(path);
+        Collider car = GameManager.instance.Player.GetComponent<Collider>();
+        trigger.SendMessage("OnTriggerEnter", car);
+        trigger.SendMessage("OnTriggerEnter", car);
+    }
+
     public static T Find<T>() where T : Component
     {
         return (T)Object.FindObjectOfType(typeof(T));
