@@ -70,7 +70,7 @@ public static class Scenes
         data.Objectives.Add(Objective("STUNT", "Jump the ramp through its hoop", 1, ramp));
         data.Objectives.Add(Objective("ZENMEREX", "Collect the ZENMEREX letters", 5, Letters("ZENMEREX", 4, "V", "A", "S", "C", "O")));
         data.Objectives.Add(Objective("GAMES", "Collect the GAMES letters", 5, Letters("GAMES", 5, "G", "A", "M", "E", "S")));
-        data.Zenmerex = new LevelData.PersistantGoal { ID = "ZENMEREX" };
+        data.Vasco = new LevelData.PersistantGoal { ID = "ZENMEREX" };
         data.Games = new LevelData.PersistantGoal { ID = "GAMES" };
         Node("Water").AddComponent<Death>();
 

@@ -160,7 +160,7 @@ public class LevelTests
         Do("enter GAMES/A", "enter GAMES/S", "enter ZENMEREX/C", "enter GAMES/G", "enter GAMES/M", "enter GAMES/E");
         Assert.Equal(new[] { "", "", "", "C_vol", "" }, new[] { UI.V.SpriteName, UI.A.SpriteName, UI.S.SpriteName, UI.C.SpriteName, UI.O.SpriteName });
         Assert.Equal(new[] { "G_vol", "A2_vol", "M_vol", "E_vol", "S2_vol" }, new[] { UI.g.SpriteName, UI.a.SpriteName, UI.m.SpriteName, UI.e.SpriteName, UI.s.SpriteName });
-        Assert.True(LevelData.instance.Games.Letter2Collected && !LevelData.instance.Zenmerex.Letter2Collected);
+        Assert.True(LevelData.instance.Games.Letter2Collected && !LevelData.instance.Vasco.Letter2Collected);
     }
 
     [Fact]

@@ -91,13 +91,13 @@ public class InterfaceManager : MonoBehaviour {
         Text_UniqueStunt.GetComponent<dfTweenVector2>().StartValue = Text_UniqueStunt.Size;
         Text_UniqueStunt.GetComponent<dfTweenVector2>().EndValue = Text_UniqueStunt.Size * 10;
 
-        SetLetters(LevelData.instance.Zenmerex);
+        SetLetters(LevelData.instance.Vasco);
         SetLetters(LevelData.instance.Games);
 	}
 
     public void SetLetters(LevelData.PersistantGoal goal)
     {
-        if (goal.ID == LevelData.instance.Zenmerex.ID)
+        if (goal.ID == LevelData.instance.Vasco.ID)
         {
             if (goal.Letter1Collected) V.SpriteName = "V_vol";
             if (goal.Letter2Collected) A.SpriteName = "A_vol";

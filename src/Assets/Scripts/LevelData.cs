@@ -34,7 +34,7 @@ public class LevelData : MonoBehaviour {
 		public bool Letter5Collected;
 	}
 
-	public PersistantGoal Zenmerex;
+	public PersistantGoal Vasco;
 	public PersistantGoal Games; 
 	
 	int ObjectivesCompleted;
@@ -57,7 +57,7 @@ public class LevelData : MonoBehaviour {
 			    ObjectivesCompleted++;
 		}
 
-		SaveLetters(Zenmerex);
+		SaveLetters(Vasco);
 		SaveLetters(Games);
 
 		PlayerPrefs.SetInt(Name + "ObjectivesCompleted", ObjectivesCompleted);
@@ -70,7 +70,7 @@ public class LevelData : MonoBehaviour {
 			Objectives[i].Completed = System.Convert.ToBoolean(PlayerPrefs.GetInt(Name + Objectives[i].ID, 0));
 		}
 
-		LoadLetters(Zenmerex, 4);
+		LoadLetters(Vasco, 4);
 		LoadLetters(Games, 5);
 	}
 

@@ -25,26 +25,26 @@ public class ObjectiveItem : MonoBehaviour {
 		{
 			if(this.gameObject.name == "V")
             {
-				LevelData.instance.Zenmerex.Letter1Collected = true;
+				LevelData.instance.Vasco.Letter1Collected = true;
 			}
             else if (this.gameObject.name == "A")
             {
-				LevelData.instance.Zenmerex.Letter2Collected = true;
+				LevelData.instance.Vasco.Letter2Collected = true;
             }
             else if(this.gameObject.name == "S")
             {
-				LevelData.instance.Zenmerex.Letter3Collected = true;
+				LevelData.instance.Vasco.Letter3Collected = true;
 			}
             else if (this.gameObject.name == "C")
             {
-				LevelData.instance.Zenmerex.Letter4Collected = true;
+				LevelData.instance.Vasco.Letter4Collected = true;
             }
             else if(this.gameObject.name == "O")
             {
-				LevelData.instance.Zenmerex.Letter5Collected = true;
+				LevelData.instance.Vasco.Letter5Collected = true;
             }
 
-			InterfaceManager.instance.SetLetters(LevelData.instance.Zenmerex);
+			InterfaceManager.instance.SetLetters(LevelData.instance.Vasco);
 		}
 
 		#endregion
