@@ -129,8 +129,7 @@ public class Garage : MonoBehaviour
 
     public void Race()
     {
-        LevelSelect newFind = FindObjectOfType(typeof(LevelSelect)) as LevelSelect;
-        newFind.startLevelSelect();
+        (FindObjectOfType(typeof(LevelSelect)) as LevelSelect).startLevelSelect();
 
 
         GarageUI.IsVisible = false;
