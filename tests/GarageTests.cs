@@ -1,4 +1,4 @@
-// The garage scene's jobs: cars, upgrades, shop, credits, level select, quitting and rating.
+// Tests of the garage scene: cars, upgrades, shop, credits, level select, quitting and rating.
 using UnityEngine;
 using Unibill;
 using Xunit;

@@ -1,4 +1,4 @@
-// A stunt level's jobs: start, run and timer, driving, nitro, air time, combos, letters, stunts, resets, pause and the end.
+// Tests of a stunt level: start, run and timer, driving, nitro, air time, combos, letters, stunts, resets, pause and the end.
 using UnityEngine;
 using Xunit;
 using static Play;
