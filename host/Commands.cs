@@ -52,7 +52,7 @@ public static class Commands
     }
 
     // The car drives into the trigger at that path.
-    static void Enter(string path)
+    public static void Enter(string path)
     {
         GameObject trigger = Find(path);
         if (trigger == null) { Console.WriteLine("No object " + path); return; }

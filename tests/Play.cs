@@ -31,10 +31,8 @@ static class Play
     // Two of the car's colliders reach the trigger at that path in one physics step.
     public static void EnterTwice(string path)
     {
-        GameObject trigger = Commands.Find(path);
-        Collider car = GameManager.instance.Player.GetComponent<Collider>();
-        trigger.SendMessage("OnTriggerEnter", car);
-        trigger.SendMessage("OnTriggerEnter", car);
+        Commands.Enter(path);
+        Commands.Enter(path);
     }
 
     public static T Find<T>() where T : Component
